@@ -1,0 +1,18 @@
+namespace UnityStandardAssets.ImageEffects
+{
+    /// <summary>
+    /// Fixed values keep serialized settings stable.
+    /// </summary>
+    public enum BloomScreenBlendMode
+    {
+        Screen = 0,
+        Add = 1
+    }
+
+    public enum HDRBloomMode
+    {
+        Auto = 0,
+        On = 1,
+        Off = 2
+    }
+}

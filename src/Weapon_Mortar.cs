@@ -1,0 +1,7 @@
+/// <summary>
+/// Uses the base Weapon behaviour unchanged, since no overrides are defined.
+/// </summary>
+public class Weapon_Mortar : Weapon
+{
+
+}
