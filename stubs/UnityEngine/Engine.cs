@@ -29,6 +29,12 @@ namespace UnityEngine
         static bool holding, inFrame;
         static int pendingScene = -1;
 
+        /// <summary>Every live scene object, in creation order.</summary>
+        public static IEnumerable<GameObject> Objects
+        {
+            get { return SceneObjects.Where(go => !go.destroyed); }
+        }
+
         public static void RegisterResource(string path, Object obj)
         {
             Registered[path] = obj;
@@ -282,6 +288,8 @@ namespace UnityEngine
             var go = new GameObject(source.name) { layer = source.layer, tag = source.tag, active = source.active };
             Transform t = source.transform.CopyDetached();
             go.transform.ReplaceWith(t);
+            t.localPosition = source.transform.localPosition;
+            t.localRotation = source.transform.localRotation;
             if (!(parent is null)) t.AttachTo(parent);
             map[source] = go;
             map[source.transform] = t;

@@ -109,7 +109,7 @@ namespace UnityEngine
         static float Deg(float rad)
         {
             float d = rad * Mathf.Rad2Deg % 360f;
-            return d < 0 ? d + 360f : d;
+            return d < 0 ? (d + 360f) % 360f : d;
         }
 
         public static Quaternion operator *(Quaternion a, Quaternion b) { return new Quaternion(a.Num * b.Num); }
