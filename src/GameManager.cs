@@ -143,6 +143,7 @@ public class GameManager : MonoBehaviour
             if (IsLastWave) 
             { 
                 EndGame(true); 
+                yield break;
             }
             else
             {
@@ -249,11 +250,8 @@ public class GameManager : MonoBehaviour
 
         TimeRemainingForNextWave = GameCfg.TimeBetweenWaves;
         // Payout is the wave bonus plus kills times gold per kill, e.g. 100 + 12 * 5 = 160.
-        // GivePlayerGold adds the amount to GoldRecievedThisWave again, so the counter ends at
-        // twice what the player received.
-        GoldRecievedThisWave += GameCfg.WaveCompleteCoinBonus;
-        GoldRecievedThisWave += (MonstersKilledThisWave * GameCfg.GoldPerMonsterKill);
-        GivePlayerGold(GoldRecievedThisWave);
+        // GivePlayerGold adds the amount to GoldRecievedThisWave, once.
+        GivePlayerGold(GameCfg.WaveCompleteCoinBonus + (MonstersKilledThisWave * GameCfg.GoldPerMonsterKill));
 
         GameUIController.Inst.ShowPostWave();
         yield return 4.5f;

@@ -57,8 +57,8 @@ public class Monster : MonoBehaviour
 
         GameUIController.Inst.ThrowDamageText(AbsolutePositionTransform.position, damage);
         
-        // A hit on an already-dead monster still reports a kill again to GameManager.
-        if (Health <= 0) { GameManager.Inst.KillMonster(this, true); }
+        // Only the hit that takes health to zero or below reports the kill to GameManager.
+        if (Health <= 0 && Health + damage > 0) { GameManager.Inst.KillMonster(this, true); }
     }
 
     public virtual void Kill()
@@ -82,8 +82,8 @@ public class Monster : MonoBehaviour
     {
         animatorComponent.SetBool(MoveTriggerName, true);
         NavAgent.SetDestination(destination);
-        // Multiplies the current speed, so repeated calls compound unless speed is reset first.
-        NavAgent.speed *= speedMultiplier;
+        // Multiplies the walk speed, as SetSpeedMultiplier does, so repeated calls do not compound.
+        NavAgent.speed = Cfg.WalkSpeed * speedMultiplier;
     }
 
     public void Stop()

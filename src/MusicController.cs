@@ -78,10 +78,10 @@ public class MusicController : MonoBehaviour
 		CameraController cam = CameraController.Inst;
         if (cam != null)
         {
-        	// Maps zoom through the max/min range so the ambient gets louder as the camera sits
-        	// lower; clamped to 0.2–0.5, so with zoom at the midpoint 2 of a 1–3 range the raw
-        	// value 2 clamps to 0.5.
-        	float t = Mathf.Lerp(cam.maxZoom, cam.minZoom, cam.zoom);
+        	// Maps zoom from max to min onto 0–1 so the ambient gets louder as the camera sits
+        	// lower; clamped to 0.2–0.5, so zoom 3 of a 1–3 range gives 0.2 and the midpoint 2
+        	// gives 0.5.
+        	float t = Mathf.InverseLerp(cam.maxZoom, cam.minZoom, cam.zoom);
         	t = Mathf.Clamp(t, 0.2f, 0.5f);
         	AmbientAudioSource.volume = t;
         }
