@@ -164,6 +164,8 @@ public static class Scene0
         var managerGO = new GameObject("GameManager");
         GameManager manager = managerGO.AddComponent<GameManager>();
         manager.GameCfg = ScriptableObject.CreateInstance<GameplayCfg>();
+        // One tier for each spider in the data (0 to 3), so every wave's rank window can reach one.
+        manager.GameCfg.TotalTiers = 4;
         manager.GoalWave = 15;
         manager.IsEndlessMode = false;
         managerGO.AddComponent<PlayerCursorController>();
