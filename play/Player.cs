@@ -56,7 +56,7 @@ public static class Player
         {
             screen.AppendLine(a.name + " plays " + (a.clip ? a.clip.name : "nothing") + " at volume " + a.volume.ToString("0.00", CultureInfo.InvariantCulture));
         }
-        foreach (GameObject go in Engine.Objects.Where(go => go.name.EndsWith("(Clone)") && go.activeInHierarchy && !(go.transform is RectTransform)))
+        foreach (GameObject go in Engine.Objects.Where(go => go.name.EndsWith("(Clone)") && go.activeInHierarchy))
         {
             screen.AppendLine(go.name + " at " + go.transform.position);
         }
