@@ -5,10 +5,10 @@ namespace UnityEngine.AI
     public class NavMeshAgent : Behaviour
     {
         bool hasDestination;
+        Vector3 destination;
 
         public float speed { get; set; } = 3.5f;
         public bool isStopped { get; set; }
-        public Vector3 destination { get; private set; }
 
         public bool SetDestination(Vector3 target)
         {

@@ -26,8 +26,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData
     {
         public PointerEventData(EventSystem eventSystem) { }
-
-        public Vector2 position { get; set; }
     }
 
     public class EventSystem : MonoBehaviour
@@ -36,9 +34,7 @@ namespace UnityEngine.EventSystems
 
         public static EventSystem current { get; set; }
 
-        /// <summary>The UI object the pointer is on, or null for none.</summary>
-        public static GameObject PointerTarget { get { return pointerOn; } }
-
+        /// <summary>Puts the pointer on a UI object; null takes it off.</summary>
         public static void PointerOn(GameObject uiObject) { pointerOn = uiObject; }
 
         public bool IsPointerOverGameObject()
@@ -65,7 +61,7 @@ namespace UnityEngine.EventSystems
         internal static void ProcessInput()
         {
             if (!current) return;
-            var data = new PointerEventData(current) { position = Input.mousePosition };
+            var data = new PointerEventData(current);
             if (Input.GetMouseButtonDown(0) && current.IsPointerOverGameObject())
             {
                 pressed = Handler<IPointerDownHandler>(pointerOn) ?? Handler<IPointerClickHandler>(pointerOn);
