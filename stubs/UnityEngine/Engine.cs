@@ -270,16 +270,7 @@ namespace UnityEngine
                 place?.Invoke(root.transform);
             }
             finally { holding = wasHolding; }
-            if (!holding && root.activeInHierarchy)
-            {
-                foreach (GameObject go in root.Hierarchy())
-                {
-                    foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
-                    {
-                        if (go.activeInHierarchy) Wake(mb);
-                    }
-                }
-            }
+            if (root.activeInHierarchy) ActiveChanged(root, true);
             return map[original];
         }
 

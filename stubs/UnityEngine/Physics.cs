@@ -96,19 +96,16 @@ namespace UnityEngine
             }
             var exits = touching.Where(p => !now.ContainsKey(p.Key) && p.Value.Item1.Live && p.Value.Item2.Live).Select(p => p.Value).ToList();
             touching = now;
-            foreach (var pair in enters) Tell(pair.Item1, pair.Item2, "OnTriggerEnter");
-            foreach (var pair in exits) Tell(pair.Item1, pair.Item2, "OnTriggerExit");
+            foreach (var pair in enters.Concat(enters.Select(p => (p.Item2, p.Item1)))) Tell(pair.Item1, pair.Item2, "OnTriggerEnter");
+            foreach (var pair in exits.Concat(exits.Select(p => (p.Item2, p.Item1)))) Tell(pair.Item1, pair.Item2, "OnTriggerExit");
         }
 
-        static void Tell(Collider a, Collider b, string message)
+        /// <summary>Sends the message about the other collider to the behaviours on one collider's object.</summary>
+        static void Tell(Collider self, Collider other, string message)
         {
-            foreach (MonoBehaviour mb in a.gameObject.components.OfType<MonoBehaviour>().ToList())
+            foreach (MonoBehaviour mb in self.gameObject.components.OfType<MonoBehaviour>().ToList())
             {
-                if (mb.awoken && !mb.destroyed) Engine.Send(mb, message, b);
-            }
-            foreach (MonoBehaviour mb in b.gameObject.components.OfType<MonoBehaviour>().ToList())
-            {
-                if (mb.awoken && !mb.destroyed) Engine.Send(mb, message, a);
+                if (mb.awoken && !mb.destroyed) Engine.Send(mb, message, other);
             }
         }
     }
