@@ -50,12 +50,20 @@ public static class Player
     public static string Show()
     {
         var screen = new StringBuilder();
+        Camera cam = Camera.main;
+        screen.AppendLine(cam.name + " at " + cam.transform.position + " facing " + cam.transform.forward);
         foreach (Text t in Engine.Scene<Text>().Where(t => t.isActiveAndEnabled)) screen.AppendLine(t.name + ": " + t.text);
         foreach (Image i in Engine.Scene<Image>().Where(i => i.isActiveAndEnabled)) screen.AppendLine(i.name + " fill " + i.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
         foreach (AudioSource a in Engine.Scene<AudioSource>().Where(a => a.isPlaying && a.isActiveAndEnabled))
         {
             screen.AppendLine(a.name + " plays " + (a.clip ? a.clip.name : "nothing") + " at volume " + a.volume.ToString("0.00", CultureInfo.InvariantCulture));
         }
+        foreach (WorldWeaponSlot slot in Engine.Scene<WorldWeaponSlot>())
+        {
+            string[] shown = Enumerable.Range(0, 2).Select(i => slot.transform.GetChild(i).gameObject).Where(g => g.activeInHierarchy).Select(g => g.name).ToArray();
+            if (shown.Length > 0) screen.AppendLine(slot.name + " shows " + string.Join(", ", shown));
+        }
+        foreach (ParticleSystem p in Engine.Scene<ParticleSystem>().Where(p => p.isPlaying && p.gameObject.activeInHierarchy)) screen.AppendLine(p.name + " plays");
         foreach (GameObject go in Engine.Objects.Where(go => go.name.EndsWith("(Clone)") && go.activeInHierarchy))
         {
             screen.AppendLine(go.name + " at " + go.transform.position);
