@@ -53,7 +53,7 @@ public class CameraController : MonoBehaviour
     /// Input and positioning run here but skip entirely during the post-wave phase, freezing the
     /// camera.
     /// </summary>
-    void FixedUpdate()
+    void LateUpdate()
     {
         bool IsMouseOverUI = UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject();
         if (GameManager.Inst.CurrentWavePhase == WavePhase.POSTWAVE) return;
@@ -122,11 +122,11 @@ public class CameraController : MonoBehaviour
 
         if (checkForPlayField)
         {
-            // Samples 350 points along the move and rejects the whole step if any falls outside
-            // the play area; the end point itself is not sampled.
+            // Samples 351 points along the move, the end point included, and rejects the whole
+            // step if any falls outside the play area.
             int checkIterationCount = 350;
             bool inPlay = true;
-            for (int i = 0; i < checkIterationCount; i++)
+            for (int i = 0; i <= checkIterationCount; i++)
             {
                 Vector3 do_target = (lookPos + move * (((float) i) / checkIterationCount));
                 if (GridMap.Inst.PlayAreaContains(

@@ -122,8 +122,8 @@ public class GameManager : MonoBehaviour
         while (GameInitialized)
         {
             // Computed before the wave runs; CurrentWave is incremented only after a non-final
-            // wave, so with GoalWave 5 the last wave is the one where CurrentWave + 1 >= 5.
-            bool IsLastWave = (IsEndlessMode == false) && ((CurrentWave + 1) >= GoalWave);
+            // wave, so with GoalWave 5 the last wave is the one where CurrentWave >= 5.
+            bool IsLastWave = (IsEndlessMode == false) && (CurrentWave >= GoalWave);
             CurrentWavePhase = WavePhase.NONE;
             yield return DoPreWaveIntro();
 
@@ -237,7 +237,7 @@ public class GameManager : MonoBehaviour
             yield return null;
         }
 
-        yield return 3.0f;
+        yield return new WaitForSeconds(3.0f);
         Time.timeScale = 1f;
         GameUIController.Inst.ShowGameLose();
         yield return null;
@@ -254,7 +254,7 @@ public class GameManager : MonoBehaviour
         GivePlayerGold(GameCfg.WaveCompleteCoinBonus + (MonstersKilledThisWave * GameCfg.GoldPerMonsterKill));
 
         GameUIController.Inst.ShowPostWave();
-        yield return 4.5f;
+        yield return new WaitForSeconds(4.5f);
         
         while (TimeRemainingForNextWave > 0)
         {

@@ -211,8 +211,8 @@ public class MonsterManager
         var sortedCfgs = validConfigs.OrderBy(x => x.Tier + x.Placement);
 
         // Widens the window by 0.25 on each side until at least one gathered config's Tier +
-        // Placement falls inside it.
-        while (BatchSizeTooSmall(validConfigs, monsterRankMin, monsterRankMax))
+        // Placement falls inside it, or until it spans 0 to maxTiers and can widen no more.
+        while (BatchSizeTooSmall(validConfigs, monsterRankMin, monsterRankMax) && (monsterRankMin > 0 || monsterRankMax < maxTiers))
         {
             monsterRankMin -= 0.25f;
             monsterRankMax += 0.25f;
@@ -220,8 +220,9 @@ public class MonsterManager
             if (monsterRankMax > maxTiers) { monsterRankMax = maxTiers;}
         }
 
-        // Draws at random with replacement, so one monster id can appear several times in a wave.
-        while (MonstersToSpawnThisWave.Count < maxNumMonsters)
+        // Draws at random with replacement, so one monster id can appear several times in a wave;
+        // once no config is left in the pool the wave keeps what was drawn.
+        while (MonstersToSpawnThisWave.Count < maxNumMonsters && validConfigs.Count > 0)
         {
             int randomIdx = Random.Range(0, validConfigs.Count);
             MonsterCfg cfg = validConfigs[randomIdx];

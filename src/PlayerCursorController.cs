@@ -10,7 +10,7 @@ public class PlayerCursorController : MonoBehaviour
     private WorldWeaponSlot prevWeaponSlot;
     private WorldWeaponSlot curWeaponSlot;
 
-    private void OnGUI()
+    private void Update()
     {
         GameObject underCursor = GetObjectUnderCursor();
         

@@ -64,6 +64,8 @@ public class Projectile : MonoBehaviour
     // Collisions
     void OnTriggerEnter(Collider col)
     {
+        // Only the first contact counts; the shot lingers 0.1 s after it detonates.
+        if (HasDetonated) return;
         // Contacts on layer 11 are ignored and the shot flies on.
         if (col.gameObject.layer == 11)
         {

@@ -248,16 +248,19 @@ public class JobTests : GameTest
     [Fact]
     public void WinningAfterTheGoalWaveEndsTheGameOnce()
     {
-        Game.GoalWave = 1;
+        Game.GoalWave = 2;
         Begin();
         WaitFor(() => Spawned.Length == 1);
+        Spawned[0].Hit(1000);
+        WaitForPhase(WavePhase.POSTWAVE);
+        WaitFor(() => Spawned.Length == 1, 40);
         Spawned[0].Hit(1000);
 
         Wait(40);
 
         Assert.Single(Regex.Matches(Log.ToString(), "GAME WIN!"));
-        Assert.Single(Regex.Matches(Log.ToString(), "Build Phase"));
-        Assert.Equal(1, Game.CurrentWave);
+        Assert.Equal(2, Regex.Matches(Log.ToString(), "Build Phase").Count);
+        Assert.Equal(2, Game.CurrentWave);
     }
 
     [Fact]
@@ -343,7 +346,10 @@ public class JobTests : GameTest
         // Zoom 18 + 4 of 6 to 30 lies a third of the way from the top.
         Input.SetAxis("Mouse ScrollWheel", 0.4f);
         Engine.Frame();
+        Input.SetAxis("Mouse ScrollWheel", 0);
+        Engine.Frame();
         Assert.Equal(1 / 3f, music.AmbientAudioSource.volume, 3);
+        Input.SetAxis("Mouse ScrollWheel", 0.4f);
         Wait(0.5f);
         Input.SetAxis("Mouse ScrollWheel", 0);
         Assert.Equal(0.2f, music.AmbientAudioSource.volume, 3);

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -42,6 +43,12 @@ public class RuleTests : GameTest
 
         Assert.Equal(2, Monsters.MonstersToSpawnThisWave.Count);
         Assert.All(Monsters.MonstersToSpawnThisWave, id => Assert.Contains(id, new[] { "Spider_T0", "Spider_T1" }));
+
+        // Wave 12 of 3 tiers: the window clamps to 3 to 3 and gathers tier 3 alone (3.5), which
+        // even the widest window, 0 to 3, cannot hold, so the wave queues none.
+        Game.GameCfg.TotalTiers = 3;
+        Assert.True(Task.Run(() => Monsters.SetupForWave(12)).Wait(5000), "SetupForWave never returned");
+        Assert.Empty(Monsters.MonstersToSpawnThisWave);
     }
 
     [Fact]
@@ -62,6 +69,25 @@ public class RuleTests : GameTest
         m.Hit(m.Health);
         m.Hit(5);
         Assert.Equal(1, Game.MonstersKilledThisWave);
+    }
+
+    [Fact]
+    public void AShotHurtsOnlyTheFirstSpiderItTouches()
+    {
+        Monsters.SpawnMonster("Spider_T1");
+        Monsters.SpawnMonster("Spider_T1");
+        Monster first = Spawned[0], second = Spawned[1];
+        second.transform.position += new Vector3(0.5f, 0, 0);
+        Projectile shot = Object.Instantiate(Resources.Load<Projectile>("Prefabs/Projectile"));
+        shot.transform.position = first.transform.position + new Vector3(-2, 0.5f, 0);
+        shot.transform.forward = new Vector3(1, 0, 0);
+
+        // It detonates on the first and flies on through the second before it is destroyed.
+        shot.FireTo(first.transform, shot.transform.forward, 15, 1, 8);
+        Wait(0.5f);
+
+        Assert.Equal(first.Cfg.MaxHealth - 8, first.Health);
+        Assert.Equal(second.Cfg.MaxHealth, second.Health);
     }
 
     [Fact]

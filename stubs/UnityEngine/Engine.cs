@@ -97,6 +97,7 @@ namespace UnityEngine
                 if (!co.done && co.lastFrame < Time.frameCount && Object.Alive(co.owner)) co.Step();
             }
             Coroutines.RemoveAll(co => co.done || !Object.Alive(co.owner));
+            Broadcast("LateUpdate");
             Broadcast("OnGUI");
             EventSystem.ProcessInput();
             foreach (var due in destroys.Where(d => d.Value <= Time.time).ToList())

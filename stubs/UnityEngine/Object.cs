@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (headless): the object model. Object, GameObject, Component,
-// Behaviour, MonoBehaviour and ScriptableObject, with cloning, destruction and coroutines.
+// Behaviour, MonoBehaviour and ScriptableObject, with cloning, destruction and coroutines
+// (and WaitForSeconds).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -308,6 +309,31 @@ namespace UnityEngine
                 Debug.LogError(e);
             }
             done = true;
+        }
+    }
+
+    /// <summary>
+    /// Holds a coroutine until that much game time (scaled by Time.timeScale) has passed; a
+    /// coroutine runs it as a nested enumerator.
+    /// </summary>
+    public sealed class WaitForSeconds : IEnumerator
+    {
+        readonly float end;
+
+        public WaitForSeconds(float seconds)
+        {
+            end = Time.time + seconds;
+        }
+
+        public object Current { get { return null; } }
+
+        public bool MoveNext()
+        {
+            return Time.time < end;
+        }
+
+        public void Reset()
+        {
         }
     }
 }
