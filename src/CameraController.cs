@@ -128,10 +128,10 @@ public class CameraController : MonoBehaviour
             bool inPlay = true;
             for (int i = 0; i <= checkIterationCount; i++)
             {
-                Vector3 do_target = (lookPos + move * (((float) i) / checkIterationCount));
+                Vector3 samplePoint = (lookPos + move * (((float) i) / checkIterationCount));
                 if (GridMap.Inst.PlayAreaContains(
-                    do_target.x,
-                    do_target.z)
+                    samplePoint.x,
+                    samplePoint.z)
                     == false)
                 {
                     inPlay = false;
