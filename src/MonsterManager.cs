@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 
 using UnityEngine;
 using UnityEngine.UI;
@@ -79,10 +78,10 @@ public class MonsterManager
     /// </summary>
     public void SpawnMonster(string monsterName)
     {
-        MonsterCfg M = MonsterCfgDb.Inst.GetMonsterCfgById(monsterName);
-        if (M == null) { return; }
+        MonsterCfg cfg = MonsterCfgDb.Inst.GetMonsterCfgById(monsterName);
+        if (cfg == null) { return; }
 
-        if (M.MonsterPrefab == null)
+        if (cfg.MonsterPrefab == null)
         {
             Debug.LogError("Failed to spawn monster, cfg contains no prefab!");
             return;
@@ -96,12 +95,12 @@ public class MonsterManager
         Vector3 spawnHeading = nodeMap.StartNode.transform.eulerAngles;
 
         // Instantiate
-        Monster newMonster = GameObject.Instantiate(M.MonsterPrefab, spawnPos, Quaternion.Euler(spawnHeading));
+        Monster newMonster = GameObject.Instantiate(cfg.MonsterPrefab, spawnPos, Quaternion.Euler(spawnHeading));
 
         // Register and initialize the monster
         SpawnedMonsters.Add(newMonster);
         // Configures the monster before OnMonsterSpawned so the spawn hook can read its cfg.
-        newMonster.SetCfg(M);
+        newMonster.SetCfg(cfg);
 
         newMonster.OnMonsterSpawned();
 
@@ -170,7 +169,7 @@ public class MonsterManager
     {
         float maxTiers = GameManager.Inst.GameCfg.TotalTiers;
         // Wave progress measured in tiers. Example: wave 5 with 10 tiers gives 0.5.
-        float prog = (float)waveNum / maxTiers;
+        float prog = waveNum / maxTiers;
 
         float batchLow = GameManager.Inst.GameCfg.BatchSizeLow;
         float batchHigh = GameManager.Inst.GameCfg.BatchSizeHigh;
@@ -207,8 +206,6 @@ public class MonsterManager
             maxTiers: maxTiers,
             difRange: GameManager.Inst.GameCfg.TierDifficultyRange
         );
-
-        var sortedCfgs = validConfigs.OrderBy(x => x.Tier + x.Placement);
 
         // Widens the window by 0.25 on each side until at least one gathered config's Tier +
         // Placement falls inside it, or until it spans 0 to maxTiers and can widen no more.
