@@ -80,7 +80,6 @@ public class PlayerCursorController : MonoBehaviour
 	{
 		Camera playerCam = Camera.main;
 		Vector3 mousePos = new Vector3 {x = Input.mousePosition.x, y = Input.mousePosition.y, z= 1};
-		Vector3 worldPos = playerCam.ScreenToWorldPoint(mousePos);
 
 		RaycastHit hit;
 		Ray ray = playerCam.ScreenPointToRay(mousePos);

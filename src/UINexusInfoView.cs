@@ -11,7 +11,7 @@ public class UINexusInfoView : MonoBehaviour
         if (GameManager.Inst == null) return;
 
         // Health is divided by a fixed 100, so a health of 50 fills half the bar.
-        NexusHealthBar.fillAmount = GameManager.Inst.GetNexus().Health / (float)(100);
+        NexusHealthBar.fillAmount = GameManager.Inst.GetNexus().Health / 100f;
         
     }
 }

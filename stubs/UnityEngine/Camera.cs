@@ -31,12 +31,6 @@ namespace UnityEngine
             return new Vector3(Screen.width / 2f + local.x / local.z * Focal, Screen.height / 2f + local.y / local.z * Focal, local.z);
         }
 
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            var local = new Vector3((position.x - Screen.width / 2f) / Focal * position.z, (position.y - Screen.height / 2f) / Focal * position.z, position.z);
-            return transform.position + transform.rotation * local;
-        }
-
         public Ray ScreenPointToRay(Vector3 position)
         {
             var local = new Vector3((position.x - Screen.width / 2f) / Focal, (position.y - Screen.height / 2f) / Focal, 1f);
